@@ -1,0 +1,17 @@
+public class _Mob
+{
+    public int idx;
+    public int movespeed;
+    public int range;
+    public int atk;
+    public int hp;
+    public int takegold;
+    public int takefood;
+    public int blowed;
+    public int blowatk;
+    public float delaytime;
+    /// <summary>
+    /// Stays null until assigned, since no default is given.
+    /// </summary>
+    public string name;
+}
