@@ -528,7 +528,7 @@ public class GEnemy : GObject
 			m_anim.Play(m_aniname);
 		}
 
-		if (GameRuns.m_state >= GameRuns.eStateType.TryGameInsert || GameRuns.m_offwith != null)
+		if (GameRuns.m_state >= GameRuns.GameState.BPause || GameRuns.m_offwith != null)
 		{
 			return;
 		}
@@ -554,7 +554,7 @@ public class GEnemy : GObject
 
 	void Update()
 	{
-		if (GameRuns.m_state > GameRuns.eStateType.TryGameInsert || !m_enabled)
+		if (GameRuns.m_state > GameRuns.GameState.BPause || !m_enabled)
 		{
 			return;
 		}//return state

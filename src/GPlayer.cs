@@ -241,7 +241,7 @@ public class GPlayer : GObject {
 	
 	// Update is called once per frame
 	void Update () {
-		if (m_state == PlayerState.State_Down || GameRuns.m_state > GameRuns.STATE.PLAY || m_gameover > 0) {
+		if (m_state == PlayerState.State_Down || GameRuns.m_state > GameRuns.GameState.BRun || m_gameover > 0) {
 			return;
 		}
 		int atk_type;
@@ -920,7 +920,7 @@ public class GPlayer : GObject {
 			play_wave(47);
 			GameObject[] mobs = GameObject.FindGameObjectsWithTag("Mob");
 			if (mobs.Length > 0) {
-				int atk = GameRoom.get_pointtype2 (200, 1.3f, define._alice_skillLv [4], 1.1f, 10);
+				int atk = GameRoom.get_pointtype2 (200, 1.3f, define._alice_skillLv [5], 1.1f, 10);
 				if (m_timer_cake > 0) {
 					atk = (int)(atk * 1.5f);
 				}

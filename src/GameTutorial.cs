@@ -718,7 +718,7 @@ public class GameTutorial : GameBasic {
 	}
 	
 	void onClickActionSkill( string type ) {
-		if ( (int)GPlayer.m_state >= (int)GPlayer.PlayerState.PWinter || (int)GPlayer.m_changestate >= (int)GPlayer.PlayerState.PWinter ) {
+		if ( (int)GPlayer.m_state >= (int)GPlayer.PlayerState.State_SwordSkill || (int)GPlayer.m_changestate >= (int)GPlayer.PlayerState.State_SwordSkill ) {
 			return ;
 		}
 		
