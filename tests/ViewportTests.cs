@@ -1,12 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-public class EngineTests
+public class ViewportTests
 {
 	[Fact]
 	public void ViewportFollowsItsTwoCorners()
 	{
-		Player.Start( 800, 600, null, 0 );
+		Engine.Reset();
+		Screen.width = 800;
+		Screen.height = 600;
 		var source = new GameObject( "Source" ).AddComponent<Camera>();
 		source.orthographicSize = 300;
 		source.transform.position = new Vector3( 400, 300, 0 );
@@ -18,7 +20,7 @@ public class EngineTests
 		viewport.bottomRight = new GameObject( "BR" ).transform;
 		viewport.bottomRight.position = new Vector3( 300, 200, 0 );
 
-		Player.Wait( Player.FRAME );
+		Engine.Frame( Player.FRAME );
 
 		Rect rect = viewport.camera.rect;
 		Assert.Equal( 0.125f, rect.x, 3 );
