@@ -67,13 +67,17 @@ public static class Player
 		return null;
 	}
 
-	/// <summary>Presses and clicks the button, as a tap on it does; false when it doesn't respond.</summary>
+	/// <summary>
+	/// Presses and clicks the button, as a tap on it does, then runs the frame the tap took; false
+	/// when it doesn't respond.
+	/// </summary>
 	public static bool Click( string name )
 	{
 		GameObject button = FindButton( name );
 		if ( button == null || !button.GetComponent<Collider>().enabled ) return false;
 		button.SendMessage( "OnPress", true, SendMessageOptions.DontRequireReceiver );
 		button.SendMessage( "OnClick", SendMessageOptions.DontRequireReceiver );
+		if ( !quit ) Engine.Frame( FRAME );
 		return true;
 	}
 
