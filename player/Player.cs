@@ -21,13 +21,13 @@ public static class Player
 		Start( width, height, prefsFile, 0 );
 	}
 
-	/// <summary>A fresh start straight into one scene.</summary>
+	/// <summary>A fresh start straight into one scene; with no file the preferences stay as they are in memory.</summary>
 	public static void Start( int width, int height, string prefsFile, int scene )
 	{
 		Engine.Reset();
 		Screen.width = width;
 		Screen.height = height;
-		PlayerPrefs.UseFile( prefsFile );
+		if ( prefsFile != null ) PlayerPrefs.UseFile( prefsFile );
 		Engine.sceneLoader = LoadScene;
 		Engine.assetSource = Assets.Load;
 		Engine.LoadLevel( scene );
@@ -128,7 +128,7 @@ public static class Player
 			Collider col = o.GetComponent<Collider>();
 			if ( label != null && label.alpha > 0 ) sb.AppendLine( "label " + o.name + ": " + label.text.Replace( "\n", " / " ) );
 			if ( sys != null ) sb.AppendLine( "label " + o.name + ": " + sys.Text.Replace( "\n", " / " ) );
-			if ( sprite != null && sprite.alpha > 0 && !InButton( o ) ) sb.AppendLine( "sprite " + o.name + ( sprite.spriteName != "" ? " (" + sprite.spriteName + ")" : "" ) );
+			if ( sprite != null && sprite.alpha > 0 && !InButtonOrSlider( o ) ) sb.AppendLine( "sprite " + o.name + ( sprite.spriteName != "" ? " (" + sprite.spriteName + ")" : "" ) );
 			if ( slider != null ) sb.AppendLine( string.Format( System.Globalization.CultureInfo.InvariantCulture, "slider {0}: {1:0.00}", o.name, slider.sliderValue ) );
 			if ( col != null && col.enabled && o.GetComponent<UIImageButton>() != null ) sb.AppendLine( "[" + o.name + "]" );
 			GObject unit = o.GetComponent<GObject>();
@@ -138,10 +138,10 @@ public static class Player
 		return sb.ToString().TrimEnd( '\n', '\r' );
 	}
 
-	static bool InButton( GameObject o )
+	static bool InButtonOrSlider( GameObject o )
 	{
 		Transform p = o.transform.parent;
-		return p != null && p.gameObject.GetComponent<UIImageButton>() != null;
+		return p != null && ( p.gameObject.GetComponent<UIImageButton>() != null || p.gameObject.GetComponent<UISlider>() != null );
 	}
 
 	public static int Main( string[] args )
