@@ -16,18 +16,12 @@ public static class Scenes
 			.Place( "m_panel[0]", "m_hardmode" )
 			.Place( "m_panel[1]", "m_sound_on", "m_music_on" )
 			.Inactive( "m_panel[1]", "m_panel[2]", "m_panel[3]", "m_panel[4]" );
-		SceneBuilder.Button( "butPlay", b["m_panel[0]"] );
-		SceneBuilder.Button( "butOption", b["m_panel[0]"] );
-		SceneBuilder.Button( "butMoreGame", b["m_panel[0]"] );
+		foreach ( string name in new[] { "butPlay", "butOption", "butMoreGame" } ) SceneBuilder.Button( name, b["m_panel[0]"] );
 		SceneBuilder.CheckButton( "butSound", b["m_panel[1]"] );
 		SceneBuilder.CheckButton( "butMusic", b["m_panel[1]"] );
-		SceneBuilder.Button( "butReset", b["m_panel[1]"] );
-		SceneBuilder.Button( "butBackToMain", b["m_panel[1]"] );
-		SceneBuilder.Button( "butResetYES", b["m_panel[2]"] );
-		SceneBuilder.Button( "butResetNO", b["m_panel[2]"] );
-		SceneBuilder.Button( "butLinkMonkey", b["m_panel[4]"] );
-		SceneBuilder.Button( "butLinkLastHero", b["m_panel[4]"] );
-		SceneBuilder.Button( "butMoreExit", b["m_panel[4]"] );
+		foreach ( string name in new[] { "butReset", "butBackToMain" } ) SceneBuilder.Button( name, b["m_panel[1]"] );
+		foreach ( string name in new[] { "butResetYES", "butResetNO" } ) SceneBuilder.Button( name, b["m_panel[2]"] );
+		foreach ( string name in new[] { "butLinkMonkey", "butLinkLastHero", "butMoreExit" } ) SceneBuilder.Button( name, b["m_panel[4]"] );
 		SceneBuilder.Button( "butTouchScreen", b.root );
 		b.Wire();
 	}
