@@ -104,7 +104,7 @@ public class GameRoom : GameBasic
 			set_waveLock();
 			
 			if(m_isreview == true){
-				AlertWindow.create_alertview("Please write a review\nand cheer for Bloody\nAlice defense!");
+				AlertWindow.create_alertviewWithType("Please write a review\nand cheer for Bloody\nAlice defense!", AlertWindow.AlertType.Alert_Review);
 				m_isreview = false;
 			}
 		}
