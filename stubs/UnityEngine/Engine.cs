@@ -69,7 +69,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Time.deltaTime = seconds * Time.timeScale;
-			Time.time += Time.deltaTime;
 			var list = new List<MonoBehaviour>();
 			foreach ( GameObject o in objects.ToArray() )
 				foreach ( Component c in o.m_components.ToArray() )

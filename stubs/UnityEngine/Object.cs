@@ -50,11 +50,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name;
-		}
-
 		public static Object Instantiate( Object original )
 		{
 			return Engine.Clone( original, null );
@@ -90,8 +85,6 @@ namespace UnityEngine
 		internal bool m_keep;
 		internal string m_tag = "Untagged";
 		Transform m_transform;
-
-		public GameObject() : this( "New Game Object" ) { }
 
 		public GameObject( string name ) : this( name, false ) { }
 
@@ -279,7 +272,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -294,9 +287,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild( int index ) { return m_children[index]; }
-		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
 		public Transform parent
 		{

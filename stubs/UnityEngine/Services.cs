@@ -31,7 +31,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float timeScale = 1f;
-		public static float time;
 
 		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
@@ -77,8 +76,6 @@ namespace UnityEngine
 				return SystemLanguage.English;
 			}
 		}
-
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 
 		/// <summary>Loads the scene at the end of this frame, through the registered scene loader.</summary>
 		public static void LoadLevel( int index ) { Engine.pendingLevel = index; }

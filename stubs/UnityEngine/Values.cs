@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		public static implicit operator Vector3( Vector2 v ) { return new Vector3( v.x, v.y, 0 ); }
 		public static implicit operator Vector2( Vector3 v ) { return new Vector2( v.x, v.y ); }
-		public override string ToString() { return string.Format( "({0}, {1})", x, y ); }
 	}
 
 	public struct Vector3
@@ -20,10 +19,8 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3( float x, float y, float z ) { this.x = x; this.y = y; this.z = z; }
-		public Vector3( float x, float y ) : this( x, y, 0 ) { }
 
 		public static Vector3 forward { get { return new Vector3( 0, 0, 1 ); } }
-		public static Vector3 zero { get { return new Vector3(); } }
 		public float magnitude { get { return (float)Math.Sqrt( x * x + y * y + z * z ); } }
 
 		public void Set( float x, float y, float z ) { this.x = x; this.y = y; this.z = z; }
@@ -37,22 +34,17 @@ namespace UnityEngine
 
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
 		public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
-		public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
 		public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
-		public static Vector3 operator *( float d, Vector3 a ) { return a * d; }
 		public static Vector3 operator /( Vector3 a, float d ) { return new Vector3( a.x / d, a.y / d, a.z / d ); }
 		public static bool operator ==( Vector3 a, Vector3 b ) { return ( a - b ).magnitude < 1e-5f; }
 		public static bool operator !=( Vector3 a, Vector3 b ) { return !( a == b ); }
 		public override bool Equals( object o ) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-		public override string ToString() { return string.Format( "({0}, {1}, {2})", x, y, z ); }
 	}
 
 	public struct Vector4
 	{
 		public float x, y, z, w;
-
-		public Vector4( float x, float y, float z, float w ) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 
 	public struct Quaternion
@@ -77,7 +69,6 @@ namespace UnityEngine
 		public float r, g, b, a;
 
 		public Color( float r, float g, float b, float a ) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color( float r, float g, float b ) : this( r, g, b, 1 ) { }
 
 		public static Color black { get { return new Color( 0, 0, 0, 1 ); } }
 		public static Color white { get { return new Color( 1, 1, 1, 1 ); } }
@@ -95,7 +86,6 @@ namespace UnityEngine
 		public static bool operator !=( Rect a, Rect b ) { return !( a == b ); }
 		public override bool Equals( object o ) { return o is Rect && this == (Rect)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode(); }
-		public override string ToString() { return string.Format( "(x:{0}, y:{1}, width:{2}, height:{3})", x, y, width, height ); }
 	}
 
 	public struct Resolution
@@ -125,11 +115,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-
 		public static float Abs( float f ) { return Math.Abs( f ); }
-		public static int Abs( int i ) { return Math.Abs( i ); }
-		public static float Atan( float f ) { return (float)Math.Atan( f ); }
 		public static float Atan2( float y, float x ) { return (float)Math.Atan2( y, x ); }
 		public static float Clamp01( float t ) { return t < 0 ? 0 : t > 1 ? 1 : t; }
 		public static float Lerp( float a, float b, float t ) { return a + ( b - a ) * Clamp01( t ); }
