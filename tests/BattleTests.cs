@@ -7,13 +7,13 @@ public class BattleTests
 {
 	static GameRuns Battle( int stage, Action setup = null )
 	{
-		Player.Start( 480, 320, null, 4 );
+		PlayerPrefs.UseFile( null );
 		GameTitle.reset_gameinfo();
 		define._stageno = stage - 1;
 		GEnemy.m_enabled = GEnemy.m_drapitem = GPlayer.m_touchenabled = true;
 		if ( setup != null ) setup();
 		define.Instance.save_information();
-		Engine.LoadLevel( 3 );
+		Player.Start( 480, 320, null, 3 );
 		Player.Wait( 0.1f );
 		return GameObject.Find( "GameRuns" ).GetComponent<GameRuns>();
 	}

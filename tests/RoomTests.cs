@@ -6,8 +6,8 @@ public class RoomTests
 {
 	static GameRoom Room( int stage, int coin, Action setup = null )
 	{
-		Player.Start( 480, 320, null, 4 );
 		define.Instance.get_string( 0 );
+		PlayerPrefs.UseFile( null );
 		GameTitle.reset_gameinfo();
 		GameRoom.m_isreview = false;
 		define._stageno = stage;
@@ -15,7 +15,7 @@ public class RoomTests
 		define._isreview = 0;
 		if ( setup != null ) setup();
 		define.Instance.save_information();
-		Engine.LoadLevel( 2 );
+		Player.Start( 480, 320, null, 2 );
 		Player.Wait( 0.1f );
 		return GameObject.Find( "GameRoom" ).GetComponent<GameRoom>();
 	}
