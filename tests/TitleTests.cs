@@ -15,6 +15,12 @@ public class TitleTests
 		define.Instance.save_information();
 	}
 
+	static void StartIn( int scene )
+	{
+		Player.Start( 480, 320, null, scene );
+		Player.Wait( 1 );
+	}
+
 	static void OpenMenu()
 	{
 		Player.Start( 480, 320, null, 1 );
@@ -177,8 +183,7 @@ public class TitleTests
 	public void PrologueTellsItsStepsThenLoadsTheTutorial()
 	{
 		SaveGame( 0, 0, 0 );
-		Player.Start( 480, 320, null, 6 );
-		Player.Wait( 1 );
+		StartIn( 6 );
 		UISysFontLabel text = GameObject.Find( "m_text" ).GetComponent<UISysFontLabel>();
 		Assert.Equal( define.Instance.get_string( 0 ), text.Text );
 
@@ -194,8 +199,7 @@ public class TitleTests
 	public void SkipGoesToTheTutorialAndMarksThePrologueSeen()
 	{
 		SaveGame( 0, 0, 0 );
-		Player.Start( 480, 320, null, 6 );
-		Player.Wait( 1 );
+		StartIn( 6 );
 
 		Player.Click( "butSkip" );
 		Player.Wait( 2 );
@@ -208,8 +212,7 @@ public class TitleTests
 	public void AFirstClearTurnsOnHardModeAndReturnsToTheTitle()
 	{
 		SaveGame( 49, 0, 0 );
-		Player.Start( 480, 320, null, 5 );
-		Player.Wait( 1 );
+		StartIn( 5 );
 		Assert.Equal( 1, PlayerPrefs.GetInt( "hard", 0 ) );
 		Assert.Equal( 0, define._stageno );
 
