@@ -120,7 +120,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void Walk( GameObject root, Action<GameObject> action, bool unused = false )
+		internal static void Walk( GameObject root, Action<GameObject> action )
 		{
 			action( root );
 			foreach ( Transform t in root.transform.m_children.ToArray() ) Walk( t.gameObject, action );

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -159,7 +158,7 @@ namespace UnityEngine
 				if ( o == this || o.activeInHierarchy )
 					foreach ( Component c in o.m_components )
 						if ( c is T && !c.m_destroyed ) list.Add( (T)(object)c );
-			}, true );
+			} );
 			return list.ToArray();
 		}
 
