@@ -10,12 +10,11 @@ public class GooglePurchase
 
 public static class GoogleIAB
 {
-	static string s_key;
 	static bool s_paid;
 
+	/// <summary>Nothing to connect to here.</summary>
 	public static void init( string publicKey )
 	{
-		s_key = publicKey;
 	}
 
 	/// <summary>For a test only: the next purchase answers paid.</summary>

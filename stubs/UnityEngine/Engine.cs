@@ -55,7 +55,7 @@ namespace UnityEngine
 		{
 			pendingLevel = -1;
 			foreach ( GameObject o in objects.ToArray() )
-				if ( !o.m_destroyed && !o.m_keep && !o.transform.root.gameObject.m_keep ) DestroyNow( o );
+				if ( !o.m_destroyed && !o.transform.root.gameObject.m_keep ) DestroyNow( o );
 			loadedLevel = index;
 			s_loading = true;
 			try { sceneLoader( index ); }
