@@ -37,10 +37,11 @@ public static class Scenes
 
 	public static void Ending()
 	{
-		new SceneBuilder( "GameEnding", typeof( GameEnding ), "UI Root" )
+		var ending = (GameEnding)new SceneBuilder( "GameEnding", typeof( GameEnding ), "UI Root" )
 			.Size( "m_ending", 6 )
 			.Inactive( "m_ending[1]", "m_ending[2]", "m_ending[3]", "m_ending[4]", "m_ending[5]", "m_endtext", "m_txtHardmode" )
 			.Wire();
+		ending.m_txtHardmode.text = "Hard mode unlocked!";
 	}
 
 	/// <summary>The alert window prefab: its panel, comment label and the YES and NO buttons.</summary>

@@ -425,6 +425,7 @@ public class define {
 		}
 	}
 	public void ConnectReviewPage_IOS(int app_idnr) {
+		Application.OpenURL("http://phobos.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&id=" + app_idnr);
 	}
 	
 	public int GetIndexFromString(string str, string token) {

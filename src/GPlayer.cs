@@ -537,7 +537,7 @@ public class GPlayer : GObject {
 			camx = _width * m_landscape_ratio - miny;
 		}
 		v = m_camera01.transform.position;
-		v.Set(pos.x, m_camera01.transform.position.y, m_camera01.transform.position.z);
+		v.Set(pos.x, m_timer_shake > 0 ? pos.y : m_camera01.transform.position.y, m_camera01.transform.position.z);
 		m_camera01.transform.position = v;
 		v = m_camera02.transform.position;
 		if (m_timer_shake > 0) {

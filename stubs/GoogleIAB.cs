@@ -25,11 +25,12 @@ public static class GoogleIAB
 
 	public static void purchaseProduct( string sku )
 	{
+		bool paid = s_paid;
+		s_paid = false;
 		GameObject state = GameObject.FindWithTag( "GameState" );
 		if ( state == null ) return;
-		if ( s_paid )
+		if ( paid )
 		{
-			s_paid = false;
 			state.SendMessage( "success_purchase", new GooglePurchase { productId = sku }, SendMessageOptions.DontRequireReceiver );
 		}
 		else

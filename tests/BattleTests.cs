@@ -113,6 +113,7 @@ public class BattleTests
 		Assert.True( Player.Click( "butClearNext" ) );
 		Player.Wait( 4 );
 		Assert.Equal( 5, Engine.loadedLevel );
+		Assert.True( Until( () => Player.Show().Contains( "Hard mode unlocked!" ), 40 ) );
 		Assert.True( Until( () => Engine.loadedLevel == 1, 60 ) );
 	}
 
@@ -207,6 +208,17 @@ public class BattleTests
 		Assert.Equal( 0, hero.m_chp );
 		Player.Wait( 0.1f );
 		Assert.Equal( GPlayer.PlayerState.State_Down, GPlayer.m_state );
+	}
+
+	[Fact]
+	public void HammerShakesEveryCameraLayer()
+	{
+		Battle( 2 );
+		string[] layers = { "Camera2DLayer01", "Camera2DLayer02", "Camera2DLayer03" };
+		float[] before = Array.ConvertAll( layers, n => GameObject.Find( n ).transform.position.y );
+		Hero.SendMessage( "StartSkill", new SpriteAnimationEvent { intParameter = 3 } );
+		Player.Wait( 0.05f );
+		for ( int i = 0; i < 3; i++ ) Assert.True( GameObject.Find( layers[i] ).transform.position.y > before[i] + 5, layers[i] );
 	}
 
 	[Fact]

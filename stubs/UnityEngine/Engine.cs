@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static Func<string, Object> assetSource;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static int frameCount;
 		internal static int pendingLevel = -1;
@@ -40,7 +39,6 @@ namespace UnityEngine
 		{
 			foreach ( GameObject o in objects.ToArray() ) DestroyNow( o );
 			objects.Clear();
-			destroyQueue.Clear();
 			coroutines.Clear();
 			pendingLevel = -1;
 			loadedLevel = -1;
@@ -95,8 +93,6 @@ namespace UnityEngine
 			}
 			Pass( list, "LateUpdate" );
 			Pass( list, "OnGUI" );
-			foreach ( Object o in destroyQueue.ToArray() ) DestroyNow( o );
-			destroyQueue.Clear();
 			Input.escape = false;
 			if ( pendingLevel >= 0 ) LoadLevel( pendingLevel );
 		}

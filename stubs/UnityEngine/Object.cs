@@ -34,11 +34,6 @@ namespace UnityEngine
 			return !( a == b );
 		}
 
-		public static implicit operator bool( Object o )
-		{
-			return !IsNull( o );
-		}
-
 		public override bool Equals( object o )
 		{
 			return o is Object ? this == (Object)o : ReferenceEquals( o, null ) && IsNull( this );
@@ -57,11 +52,6 @@ namespace UnityEngine
 		public static Object Instantiate( Object original, Vector3 position, Quaternion rotation )
 		{
 			return Engine.Clone( original, position );
-		}
-
-		public static void Destroy( Object obj )
-		{
-			if ( !IsNull( obj ) ) Engine.destroyQueue.Add( obj );
 		}
 
 		public static void DestroyImmediate( Object obj )
@@ -221,14 +211,11 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public void SendMessage( string methodName ) { m_gameObject.SendMessage( methodName ); }
 		public void SendMessage( string methodName, object value ) { m_gameObject.SendMessage( methodName, value ); }
 		public void SendMessage( string methodName, SendMessageOptions options ) { m_gameObject.SendMessage( methodName, options ); }
@@ -237,17 +224,6 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		public bool enabled
-		{
-			get { return m_enabled; }
-			set
-			{
-				if ( m_enabled == value ) return;
-				m_enabled = value;
-				if ( this is MonoBehaviour && m_gameObject.activeInHierarchy && !m_gameObject.m_asset && ((MonoBehaviour)this).m_awoken )
-					Engine.Call( (MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null, false );
-			}
-		}
 	}
 
 	public class Coroutine

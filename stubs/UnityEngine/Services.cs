@@ -8,7 +8,7 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum KeyCode { None, Escape }
+	public enum KeyCode { Escape }
 	public enum RuntimePlatform { Android, IPhonePlayer }
 	public enum SystemLanguage { English, Korean, Japanese, Chinese }
 
@@ -57,7 +57,7 @@ namespace UnityEngine
 			get { return touchPosition.HasValue ? new[] { new Touch { position = touchPosition.Value } } : new Touch[0]; }
 		}
 
-		public static bool GetMouseButton( int button ) { return false; }
+		public static bool GetMouseButton( int button ) { return button == 0 && touchPosition.HasValue; }
 		public static bool GetKey( KeyCode key ) { return key == KeyCode.Escape && escape; }
 	}
 
@@ -225,15 +225,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				Camera first = null;
 				foreach ( GameObject o in Engine.objects )
 				{
 					Camera c = o.activeInHierarchy ? o.GetComponent<Camera>() : null;
-					if ( c == null ) continue;
-					if ( o.tag == "MainCamera" ) return c;
-					if ( first == null ) first = c;
+					if ( c != null && o.tag == "MainCamera" ) return c;
 				}
-				return first;
+				return null;
 			}
 		}
 

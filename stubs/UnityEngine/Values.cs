@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Vector2( float x, float y ) { this.x = x; this.y = y; }
 
 		public static implicit operator Vector3( Vector2 v ) { return new Vector3( v.x, v.y, 0 ); }
-		public static implicit operator Vector2( Vector3 v ) { return new Vector2( v.x, v.y ); }
 	}
 
 	public struct Vector3
@@ -34,12 +33,7 @@ namespace UnityEngine
 
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
 		public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
-		public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
 		public static Vector3 operator /( Vector3 a, float d ) { return new Vector3( a.x / d, a.y / d, a.z / d ); }
-		public static bool operator ==( Vector3 a, Vector3 b ) { return ( a - b ).magnitude < 1e-5f; }
-		public static bool operator !=( Vector3 a, Vector3 b ) { return !( a == b ); }
-		public override bool Equals( object o ) { return o is Vector3 && this == (Vector3)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
 	}
 
 	public struct Vector4
@@ -84,8 +78,6 @@ namespace UnityEngine
 
 		public static bool operator ==( Rect a, Rect b ) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=( Rect a, Rect b ) { return !( a == b ); }
-		public override bool Equals( object o ) { return o is Rect && this == (Rect)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode(); }
 	}
 
 	public struct Resolution
