@@ -113,7 +113,6 @@ public class BattleTests
 		Assert.True( Player.Click( "butClearNext" ) );
 		Player.Wait( 4 );
 		Assert.Equal( 5, Engine.loadedLevel );
-		Assert.True( Until( () => Player.Show().Contains( "Hard mode unlocked!" ), 40 ) );
 		Assert.True( Until( () => Engine.loadedLevel == 1, 60 ) );
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -97,12 +96,7 @@ public class RoomTests
 		Assert.Equal( "Are you sure quit?", GameObject.Find( "strComment" ).GetComponent<UILabel>().text );
 		Tap( "butAlertNO" );
 		Room( 23, 0, () => GameRoom.m_isreview = true );
-		TextWriter console = Console.Out;
-		var printed = new StringWriter();
-		Console.SetOut( printed );
-		try { Tap( "butAlertYES" ); }
-		finally { Console.SetOut( console ); }
-		Assert.Contains( "viewContentsUserReviews?type=Purple+Software&id=" + define.app_idnr, printed.ToString() );
+		Assert.Contains( "viewContentsUserReviews?type=Purple+Software&id=" + define.app_idnr, Output.Of( () => Tap( "butAlertYES" ) ) );
 		Assert.False( Player.quit );
 		Assert.Equal( 1, PlayerPrefs.GetInt( "review", 0 ) );
 		Assert.Null( GameObject.Find( "strComment" ) );

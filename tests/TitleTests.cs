@@ -96,24 +96,17 @@ public class TitleTests
 	public void MoreGamesShowsTheLinksUntilClosed()
 	{
 		OpenMenu();
-		TextWriter console = Console.Out;
-		var printed = new StringWriter();
-		Console.SetOut( printed );
-		try
+		string printed = Output.Of( () =>
 		{
 			Player.Click( "butMoreGame" );
 			Assert.False( Player.Click( "butOption" ) );
 			Player.Click( "butLinkMonkey" );
 			Player.Click( "butLinkLastHero" );
 			Player.Click( "butMoreExit" );
-		}
-		finally
-		{
-			Console.SetOut( console );
-		}
+		} );
 
-		Assert.Contains( "id=111111111", printed.ToString() );
-		Assert.Contains( "id=222222222", printed.ToString() );
+		Assert.Contains( "id=111111111", printed );
+		Assert.Contains( "id=222222222", printed );
 		Assert.Null( Player.FindButton( "butLinkMonkey" ) );
 		Assert.True( Player.Click( "butOption" ) );
 	}
@@ -218,6 +211,7 @@ public class TitleTests
 
 		Player.Wait( 43 );
 		Assert.NotNull( GameObject.Find( "m_txtHardmode" ) );
+		Assert.Contains( "label m_txtHardmode: Hard mode unlocked!", Player.Show() );
 		Player.Wait( 10 );
 
 		Assert.Equal( 1, Engine.loadedLevel );
