@@ -105,7 +105,7 @@ namespace UnityEngine
 
 		static bool Live( MonoBehaviour b )
 		{
-			return !b.m_destroyed && b.m_enabled && b.m_gameObject.activeInHierarchy && !b.m_gameObject.m_asset;
+			return !b.m_destroyed && b.m_gameObject.activeInHierarchy && !b.m_gameObject.m_asset;
 		}
 
 		internal static bool Step( Coroutine co )
@@ -137,7 +137,7 @@ namespace UnityEngine
 					b.m_awoken = true;
 					Call( b, "Awake", null, false );
 				}
-				if ( b.m_enabled && !b.m_destroyed && b.m_gameObject.activeInHierarchy ) Call( b, "OnEnable", null, false );
+				if ( !b.m_destroyed && b.m_gameObject.activeInHierarchy ) Call( b, "OnEnable", null, false );
 			}
 		}
 
@@ -146,7 +146,7 @@ namespace UnityEngine
 			foreach ( Component c in go.m_components.ToArray() )
 			{
 				MonoBehaviour b = c as MonoBehaviour;
-				if ( b != null && b.m_awoken && b.m_enabled ) Call( b, "OnDisable", null, false );
+				if ( b != null && b.m_awoken ) Call( b, "OnDisable", null, false );
 			}
 			coroutines.RemoveAll( co => ReferenceEquals( co.m_owner.m_gameObject, go ) );
 		}
@@ -160,7 +160,7 @@ namespace UnityEngine
 				Component c = (Component)obj;
 				if ( c is MonoBehaviour && ((MonoBehaviour)c).m_awoken )
 				{
-					if ( c.m_gameObject.activeInHierarchy && c.m_enabled ) Call( (MonoBehaviour)c, "OnDisable", null, false );
+					if ( c.m_gameObject.activeInHierarchy ) Call( (MonoBehaviour)c, "OnDisable", null, false );
 					Call( (MonoBehaviour)c, "OnDestroy", null, false );
 				}
 				c.m_destroyed = true;
@@ -224,7 +224,6 @@ namespace UnityEngine
 				for ( Type t = from.GetType(); t != typeof( Component ); t = t.BaseType )
 					foreach ( FieldInfo f in t.GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly ) )
 						f.SetValue( pair.Value, CopyValue( f.GetValue( from ), map ) );
-				((Component)pair.Value).m_enabled = from.m_enabled;
 			}
 			if ( copy.activeInHierarchy )
 				Walk( copy, o => { if ( o.activeInHierarchy ) Activated( o ); } );

@@ -207,7 +207,6 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_gameObject;
-		internal bool m_enabled = true;
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }

@@ -260,7 +260,7 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public bool enabled = true;
 
 		public virtual bool Raycast( Ray ray, out RaycastHit hitInfo, float distance )
 		{
