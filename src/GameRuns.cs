@@ -981,7 +981,7 @@ public class GameRuns : GameBasic
 	void onClickActionSkill( string type )
 	{
 		// A skill cannot fire while the player is in, or switching to, a state at or beyond
-		// BSkill; the gauge and button stay as they are in that case.
+		// State_SwordSkill; the gauge and button stay as they are in that case.
 		if( GPlayer.m_state >= GPlayer.PlayerState.State_SwordSkill || GPlayer.m_changestate >= GPlayer.PlayerState.State_SwordSkill ) return;
 		define.Instance.PlayWave( audio, m_snd[0] );
 		int idx = define.Instance.GetIndexFromString( type, "butSkill" );
