@@ -199,8 +199,8 @@ public class GDefence : GObject
 		{
 			if(m_type==0)
 			{
-				GameObject arrow = (GameObject)Object.Instantiate(Resources.Load("prefabs/arrow00"),
-					new Vector3(transform.position.x, transform.position.y+32, transform.position.z), Quaternion.identity);	
+				GameObject arrow = GameRuns.find_charobj("prefabs/arrow00");
+				arrow.transform.position = new Vector3(transform.position.x, transform.position.y+32, transform.position.z);
 				arrow.SendMessage("set_target",target,SendMessageOptions.DontRequireReceiver);
 				arrow.SendMessage("set_atkpoint",m_atk,SendMessageOptions.DontRequireReceiver);
 			}
@@ -224,7 +224,7 @@ public class GDefence : GObject
 							ge.addFlag(GObject.EF_BLOW);
 						}
 						
-						Vector3 pos = target.transform.position;
+						Vector3 pos = enemy.transform.position;
 						GameObject effect_obj = GameRuns.find_charobj(define.Instance.get_namemode("prefabs/blood00"));
 						effect_obj.transform.position = new Vector3(pos.x, pos.y+40, pos.z); 
 						effect_obj.transform.localScale = new Vector3(1.0f*define.rbd, 1.0f*define.rbd, 1);

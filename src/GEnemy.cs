@@ -206,7 +206,7 @@ public class GEnemy : GObject
 		Vector3 pos = transform.position;
 
 		// Healer: finds the farthest living Mob behind it. If that one is in range, it picks the
-		// living Mob in range with the lowest hp ratio.
+		// living Mob behind it in range with the lowest hp ratio.
 		if (m_kind == 5)
 		{
 			float dist = 0.0f;
@@ -234,7 +234,7 @@ public class GEnemy : GObject
 					foreach (GameObject sobj in objs)
 					{
 						float range = sobj.transform.position.x - pos.x;
-						if (Mathf.Abs(Mathf.Abs(range)) < m_range)
+						if (range <= 0 && Mathf.Abs(range) < m_range)
 						{
 							GObject gobj = sobj.GetComponent<GObject>();
 							if (gobj.m_chp > 0)
@@ -363,8 +363,8 @@ public class GEnemy : GObject
 		m_hits.Clear();
 		Vector3 pos = transform.position;
 
-		// Healer: reaches the farthest living ally ahead, then heals the one in range with the
-		// lowest hp ratio.
+		// Healer: reaches the farthest living ally ahead, then heals the one ahead in range with
+		// the lowest hp ratio.
 		if (m_kind == 6)
 		{
 			float dist = 0.0f;
@@ -392,7 +392,7 @@ public class GEnemy : GObject
 					foreach (GameObject sobj in objs)
 					{
 						float range = sobj.transform.position.x - pos.x;
-						if (range < m_range)
+						if (range >= 0 && range < m_range)
 						{
 							GObject gobj = sobj.GetComponent<GObject>();
 							if (gobj.m_chp > 0)
@@ -435,13 +435,10 @@ public class GEnemy : GObject
 						set_anim(EnemyState.BMove, string.Format("A{0:00}move", m_kind));
 					return;
 				}
-				else
-				{
-					m_timer_idle = 0;
-					set_anim(EnemyState.BIdle, string.Format("A{0:00}idle", m_kind));
-					return;
-				}
 			}
+			m_timer_idle = 0;
+			set_anim(EnemyState.BIdle, string.Format("A{0:00}idle", m_kind));
+			return;
 		}
 		else
 		{
@@ -788,7 +785,7 @@ public class GEnemy : GObject
 	}
 
 	/// <summary>
-	/// Stores the hit for the next Update. It is ignored during damage or death states and when
+	/// Adds the hit to what the next Update applies. It is ignored during damage or death states and when
 	/// dead, so a knocked-back unit cannot be hit again.
 	/// </summary>
 	void set_damage(int hitpoint)
@@ -807,7 +804,7 @@ public class GEnemy : GObject
 			hitpoint = 1;
 		}
 		
-		m_hitpoint = hitpoint;
+		m_hitpoint += hitpoint;
 		m_hpgage_timer = 2.5f;
 	}
 

@@ -417,7 +417,7 @@ public class GPlayer : GObject {
 		if (m_touchenabled) {
 			// A touch on any collider in the exception list stops the hero and turns him to face
 			// right. The whole move is skipped for that frame.
-			if (Input.GetMouseButton (0) || Input.touchCount > 0) {  // 모바일 터치
+			if (Input.touchCount > 0) {  // 모바일 터치
 				foreach (GameObject obj in GameRuns.m_touchexception) {
 					Ray c = UICamera.currentCamera.ScreenPointToRay (Input.touches [0].position);
 					RaycastHit h;

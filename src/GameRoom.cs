@@ -1022,8 +1022,8 @@ public class GameRoom : GameBasic
 						ne_hp2 = get_pointtype2(90, 1.3f, cLv+1, 1.1f, 10);
 				} else if(m_sbsel == 7){
 						price = get_price(4200, 600, cLv, 10);
-						ne_atk1 = get_pointtype2(35, 1.3f, cLv, 1.1f, 10);
-						ne_atk2 = get_pointtype2(35, 1.3f, cLv+1, 1.1f, 10);
+						ne_atk1 = get_pointtype2(35, 1.27f, cLv, 1.1f, 10);
+						ne_atk2 = get_pointtype2(35, 1.27f, cLv+1, 1.1f, 10);
 						ne_hp1 = get_pointtype2(2350, 1.27f, cLv, 1.1f, 10);
 						ne_hp2 = get_pointtype2(2350, 1.27f, cLv+1, 1.1f, 10);
 				} else if(m_sbsel == 8){

@@ -337,8 +337,8 @@ public class GameRuns : GameBasic
 
 	public static void read_monsterinfo( List<_Mob> mobs )
 	{
-		// The tables are static and loaded only once per process. Later stages reuse them, so the
-		// world table keeps whichever difficulty was read first.
+		// The tables are static and loaded only once per process. GameEnding and reset_gameinfo
+		// clear the world table when the difficulty changes, so it is read again then.
 		if( mobs.Count > 0 ) return;
 		
 		TextAsset csvdata = (TextAsset)Resources.Load( "data/mob00" );
@@ -350,9 +350,7 @@ public class GameRuns : GameBasic
 		{
 			_Mob mob = new _Mob();
 			mob.idx 		= int.Parse( res[0,i] );
-			// The name comes from the header row (column 1, row 0), so every entry gets the same
-			// name.
-			mob.name 		= res[1,0];
+			mob.name 		= res[1,i];
 			mob.movespeed 	= int.Parse( res[2,i] );
 			mob.range 		= int.Parse( res[3,i] );
 			mob.delaytime 	= float.Parse( res[4,i] );
@@ -379,7 +377,7 @@ public class GameRuns : GameBasic
 		{
 			_Mob mob = new _Mob();
 			mob.idx 		= int.Parse( res[0,i] );
-			mob.name 		= res[1,0];
+			mob.name 		= res[1,i];
 			mob.movespeed 	= int.Parse( res[2,i] );
 			mob.range 		= int.Parse( res[3,i] );
 			mob.delaytime 	= float.Parse( res[4,i] );

@@ -43,7 +43,7 @@ public class GameTutorial : GameBasic {
 	
 	int		m_cLvBread = 1;
 	float[]	m_speedOfGageSkill = { 8, 10, 18, 23, 30, 45 };
-	int		m_cTotalGold = define._coin;
+	int		m_cTotalGold = 0;
 	
 	int		m_housechp;
 	int		m_housemhp;
@@ -332,7 +332,7 @@ public class GameTutorial : GameBasic {
 	
 			}
 			
-			GameObject o = GameObject.Find("army04(Clone)");
+			GameObject o = GameObject.Find(define.Instance.isPadMode()?"army04@2x(Clone)":"army04(Clone)");
 			if ( o != null ) {
 				m_no4Enable = 1;
 			}
@@ -762,8 +762,7 @@ public class GameTutorial : GameBasic {
 	
 	void onClickClearFailedNext() {
 		define.Instance.PlayWave(audio, m_snd[0]);
-		// The total that started from the saved coins is added to define._coin and saved before
-		// the next scene loads.
+		// The stage's total is added to define._coin and saved before the next scene loads.
 		define._coin += m_cTotalGold;
 		define.Instance.save_information();
 		

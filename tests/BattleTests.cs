@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using EasyMotion2D;
 using UnityEngine;
 using Xunit;
@@ -28,13 +29,24 @@ public class BattleTests
 		return false;
 	}
 
+	static GEnemy Spawned( string tag, Action create, float x )
+	{
+		GameObject[] before = GameObject.FindGameObjectsWithTag( tag );
+		create();
+		GEnemy unit = Array.Find( GameObject.FindGameObjectsWithTag( tag ), o => Array.IndexOf( before, o ) < 0 ).GetComponent<GEnemy>();
+		unit.transform.position = new Vector3( x, 977, 250 );
+		return unit;
+	}
+
 	static GEnemy Mob( GameRuns runs, int kind, float x )
 	{
-		GameObject[] before = GameObject.FindGameObjectsWithTag( "Mob" );
-		runs.SendMessage( "create_enemy", kind );
-		GEnemy mob = Array.Find( GameObject.FindGameObjectsWithTag( "Mob" ), o => Array.IndexOf( before, o ) < 0 ).GetComponent<GEnemy>();
-		mob.transform.position = new Vector3( x, 977, 250 );
-		return mob;
+		return Spawned( "Mob", () => runs.SendMessage( "create_enemy", kind ), x );
+	}
+
+	/// <summary>An army unit summoned as the game does, without paying bread.</summary>
+	static GEnemy Army( GameRuns runs, int kind, float x )
+	{
+		return Spawned( "Army", () => typeof( GameRuns ).GetMethod( "create_army", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( runs, new object[] { kind, true } ), x );
 	}
 
 	static GPlayer Hero { get { return GameObject.Find( "Player" ).GetComponent<GPlayer>(); } }
@@ -159,7 +171,7 @@ public class BattleTests
 		shield.SendMessage( "set_damage", 10 );
 		Assert.Equal( 3, shield.m_hitpoint );
 		shield.SendMessage( "set_damage", 2 );
-		Assert.Equal( 1, shield.m_hitpoint );
+		Assert.Equal( 4, shield.m_hitpoint );
 		imp.m_blowed = 20;
 		imp.addFlag( GObject.EF_BLOW );
 		imp.SendMessage( "set_damage", 1 );
@@ -273,5 +285,42 @@ public class BattleTests
 		runs.SendMessage( "die_actor", (object)null );
 		runs.SendMessage( "show_clearwindow" );
 		Assert.Equal( new[] { "51", "60", "111" }, Array.ConvertAll( runs.m_labelSuccess, l => l.text ) );
+	}
+
+	[Fact]
+	public void HealersHealTheWeakestTheirHealReaches()
+	{
+		GameRuns runs = Battle( 2 );
+		GEnemy.m_enabled = false;
+		GEnemy priestess = Army( runs, 6, 600 ), ahead = Army( runs, 0, 700 ), behind = Army( runs, 0, 300 );
+		ahead.m_chp = ahead.m_mhp / 2;
+		behind.m_chp = 1;
+		GEnemy witch = Mob( runs, 5, 1200 ), back = Mob( runs, 0, 1100 ), front = Mob( runs, 0, 1220 );
+		back.m_chp = back.m_mhp / 2;
+		front.m_chp = 1;
+		foreach ( GEnemy healer in new[] { priestess, witch } )
+		{
+			healer.SendMessage( "check_attack" );
+			healer.SendMessage( "StartAttack", new SpriteAnimationEvent() );
+		}
+		Assert.Equal( new[] { priestess.m_atk, 0, witch.m_atk, 0 }, new[] { ahead.m_healpoint, behind.m_healpoint, back.m_healpoint, front.m_healpoint } );
+		GEnemy.m_enabled = true;
+	}
+
+	[Fact]
+	public void FlagBearerWaitsUntilAnyAllyIsFarAhead()
+	{
+		GameRuns runs = Battle( 2 );
+		GEnemy.m_enabled = false;
+		GEnemy flag = Army( runs, 4, 300 ), soldier = Army( runs, 0, 340 );
+		Player.Wait( 0.1f );
+		flag.SendMessage( "check_attack" );
+		Player.Wait( 0.1f );
+		Assert.Equal( "A04idle", flag.m_anim.playingClip );
+		soldier.transform.position = new Vector3( 600, 977, 250 );
+		flag.SendMessage( "check_attack" );
+		Player.Wait( 0.1f );
+		Assert.Equal( "A04move", flag.m_anim.playingClip );
+		GEnemy.m_enabled = true;
 	}
 }
