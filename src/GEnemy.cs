@@ -785,8 +785,8 @@ public class GEnemy : GObject
 	}
 
 	/// <summary>
-	/// Adds the hit to what the next Update applies. It is ignored during damage or death states and when
-	/// dead, so a knocked-back unit cannot be hit again.
+	/// Adds the hit to what the next Update applies. It is ignored during damage or death states
+	/// and when dead, so a knocked-back unit cannot be hit again.
 	/// </summary>
 	void set_damage(int hitpoint)
 	{
