@@ -925,7 +925,7 @@ public class GEnemy : GObject
 						if(m_kind == 0)
 							atk_final = (int) (m_atk * 1.5f);
 						else if(m_kind == 3)
-							atk_final = (int) (m_atk * 2);
+							atk_final = m_atk * 2;
 					}
 					
 					// Archers do not hit directly. The arrow carries the target and the damage.

@@ -138,7 +138,7 @@ public class GamePrologue : GameBasic {
 		// Skip is ignored once the prologue is already marked, which also blocks a second press
 		// during the load.
 		if ( define._prologue > 0 ) return;
-		define.Instance.PlayWave( base.audio, m_snd[ 0 ] );
+		define.Instance.PlayWave( audio, m_snd[ 0 ] );
 		define._prologue = 1;
 		define.Instance.save_information( );
 		AutoFade.Instance.start_loading();

@@ -990,7 +990,7 @@ public class GameRuns : GameBasic
 		NGUITools.SetActive( m_butSkills[idx].gameObject, false );
 		
 		int skill 			= define._selected_skill[idx]-1;
-		GPlayer player 		= m_player.GetComponent<GPlayer>( ) as GPlayer;
+		GPlayer player 		= m_player.GetComponent<GPlayer>( );
 		player.action_skill( skill );
 	}
 

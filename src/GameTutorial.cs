@@ -10,7 +10,7 @@ using System.Collections;
 /// </summary>
 public class GameTutorial : GameBasic {
 	const float WAITTIME = 3.0f;
-	public static UnityEngine.Texture2D		m_texhp = null;	
+	public static Texture2D		m_texhp = null;	
 	public static	GameObject		m_offwith = null;
 	
 	public AudioClip[]	m_snd;
@@ -91,7 +91,7 @@ public class GameTutorial : GameBasic {
 		define.Instance.read_option();
 		define.Instance.read_information();
 		m_player = GameObject.Find("Player");
-		m_texhp = Resources.Load("data/hp") as UnityEngine.Texture2D;
+		m_texhp = Resources.Load("data/hp") as Texture2D;
 		
 		for ( int i=0; i<5; ++i ) {
 			if ( define._selected_army[i] > 0 ) {
@@ -357,14 +357,14 @@ public class GameTutorial : GameBasic {
 				if ( m_regen.arrays.Count > 0 ) {
 					// Random.Range with int arguments excludes the upper bound, so r is always a
 					// valid index.
-					int r = (int)UnityEngine.Random.Range(0, m_regen.arrays.Count);
+					int r = UnityEngine.Random.Range(0, m_regen.arrays.Count);
 					int kind = m_regen.arrays[r];
 					m_regen.arrays.RemoveAt(r);
 					create_enemy(kind);				
 					// The boss joins once fewer than 70% of the wave's mobs remain queued; with
 					// totalcount 20 that is when 13 or fewer are left. Boss is zeroed so it spawns
 					// only once.
-					if ( m_regen.arrays.Count < (int)((float)m_regen.totalcount*0.7f) ) {
+					if ( m_regen.arrays.Count < (int)(m_regen.totalcount*0.7f) ) {
 						if ( m_regen.boss > 0 ) {
 							create_enemy(m_regen.boss);
 							m_regen.boss = 0;
@@ -467,7 +467,7 @@ public class GameTutorial : GameBasic {
 					m_step = 3;
 					// set_step02 is a coroutine; being called through SendMessage, Unity starts it
 					// as one.
-					base.SendMessage("set_step02", SendMessageOptions.DontRequireReceiver);
+					SendMessage("set_step02", SendMessageOptions.DontRequireReceiver);
 					break;
 				}
 			}
@@ -583,7 +583,7 @@ public class GameTutorial : GameBasic {
 		if ( o != null ) {
 			float x = GPlayer.m_landscapewidth*GPlayer.m_landscape_ratio - 30;
 			GEnemy b = o.GetComponent<GEnemy>();			
-			b.create_enemy(kind, m_enemycount++, new Vector2(x, (float)posy[UnityEngine.Random.Range(0, 3)]));			
+			b.create_enemy(kind, m_enemycount++, new Vector2(x, posy[UnityEngine.Random.Range(0, 3)]));			
 			b.m_atk = (int)(GameRuns.m_mobs[kind].atk*m_regen.atkup);
 			b.m_chp = b.m_mhp = (int)(GameRuns.m_mobs[kind].hp*m_regen.chpup);
 			b.m_speed = GameRuns.m_mobs[kind].movespeed;
@@ -613,7 +613,7 @@ public class GameTutorial : GameBasic {
 		GameObject o = GameRuns.find_charobj(filename);
 		if ( o != null ) {
 			GEnemy b = o.GetComponent<GEnemy>();				
-			b.create_army(kind, m_enemycount++, new Vector2(60, (float)posy[UnityEngine.Random.Range(0, 3)]));
+			b.create_army(kind, m_enemycount++, new Vector2(60, posy[UnityEngine.Random.Range(0, 3)]));
 			
 			b.m_atk = GameRuns.m_arms[kind].atk;
 			b.m_chp = b.m_mhp = GameRuns.m_arms[kind].hp;
@@ -718,7 +718,7 @@ public class GameTutorial : GameBasic {
 	}
 	
 	void onClickActionSkill( string type ) {
-		if ( (int)GPlayer.m_state >= (int)GPlayer.PlayerState.State_SwordSkill || (int)GPlayer.m_changestate >= (int)GPlayer.PlayerState.State_SwordSkill ) {
+		if ( GPlayer.m_state >= GPlayer.PlayerState.State_SwordSkill || GPlayer.m_changestate >= GPlayer.PlayerState.State_SwordSkill ) {
 			return ;
 		}
 		
