@@ -82,8 +82,7 @@ public class GArrow : MonoBehaviour
 		// Flip the sprite to face the direction of travel.
 		transform.localScale = new Vector3(m_velocity.x>0.0f?scale:-scale, scale, scale);
 		  
-		// 57.29578 is 180/π and turns radians into degrees.
-		float angle = 57.29578F * define.Instance.get_angle(transform.position.x, transform.position.y, m_target.x, m_target.y);
+		float angle = Mathf.Rad2Deg * define.Instance.get_angle(transform.position.x, transform.position.y, m_target.x, m_target.y);
 		transform.localRotation = Quaternion.AngleAxis(-angle, Vector3.forward);
 	} 
 }

@@ -595,7 +595,7 @@ public class GPlayer : GObject {
 		if (m_timer_cake > 0 && define._alice_skillLv [4] > 0) {
 			// The divisor is truncated to an int. Skill level 1 gives (150+0)/100 = 1.5 and
 			// becomes 1, so damage is unchanged. Level 6 gives 200/100 = 2, which halves it.
-			p = p / (int)((MOVESPEED + (define._alice_skillLv [4] - 1) * 10f)/100f);
+			p = p / (int)((150 + (define._alice_skillLv [4] - 1) * 10f)/100f);
 		}
 		m_chp -= p;
 		// The first lethal hit leaves 1 HP and starts 5 s of invincibility. A lethal hit while

@@ -107,6 +107,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Rad2Deg = 57.29578f;
+
 		public static float Abs( float f ) { return Math.Abs( f ); }
 		public static float Atan2( float y, float x ) { return (float)Math.Atan2( y, x ); }
 		public static float Clamp01( float t ) { return t < 0 ? 0 : t > 1 ? 1 : t; }
