@@ -151,10 +151,10 @@ public class GameRoom : GameBasic
 						m_labelWave.text = stage_num + "  WAVE";
 				}
 				
-				int[] nWh = {4, 8, 11, 22, 40};
+				int[] nSkillLock = {4, 8, 11, 22, 40};
 				for(int i = 0; i != 5; ++i)
 				{
-						if(define._alice_skillLv[2+i] == 0 && stage_num == nWh[i])
+						if(define._alice_skillLv[2+i] == 0 && stage_num == nSkillLock[i])
 						{
 								string title = define.Instance.get_string(42+i);
 								string contents = define.Instance.get_string(17+i);
@@ -614,22 +614,22 @@ public class GameRoom : GameBasic
 						m_labelhead[7].text = string.Format("{0}", get_pointtype2(100, 1.4f, cannon_skill_Lv, 1.1f, 3));
 				}
 
-				int stage_of_weapon = define._headLv[3];
-				if(stage_of_weapon == 0)
+				int bread_skill_Lv = define._headLv[3];
+				if(bread_skill_Lv == 0)
 				{
 						m_sprhead[9].spriteName = define.Instance.get_namemode("head_skill03_0");
 						m_sprhead[10].gameObject.SetActive(false);
 						m_labelhead[9].text = "Unlocked At Wave 33";
 						m_labelhead[10].gameObject.SetActive(false);
 				} else {
-						if(stage_of_weapon >= 3){
+						if(bread_skill_Lv >= 3){
 								m_labelhead[9].text = "Lv MAX";
 								m_labelhead[10].gameObject.SetActive(false);
 								m_sprhead[10].gameObject.SetActive(false);
 						} else {
 								m_sprhead[9].spriteName = define.Instance.get_namemode("head_skill03_1");
-								m_labelhead[10].text = string.Format("{0}", get_priceobn(stage_of_weapon));
-								m_labelhead[9].text = string.Format("Lv {0}", stage_of_weapon);
+								m_labelhead[10].text = string.Format("{0}", get_priceobn(bread_skill_Lv));
+								m_labelhead[9].text = string.Format("Lv {0}", bread_skill_Lv);
 						}
 				}
 		}
@@ -829,10 +829,9 @@ public class GameRoom : GameBasic
 				int price = 0;
 				
 				int cLv = m_sbsel < 7 ? define._alice_skillLv[m_sbsel] : 0;
-				int rifleAtk = 0;
-				int shotgunAtk = 0;
-				int type_upgrade = 1;
-				type_upgrade = cLv < (define._hard == 0 ? 10 : 20) ? 1 : 4;
+				int cGunAtk = 0;
+				int nGunAtk = 0;
+				int type_upgrade = cLv < (define._hard == 0 ? 10 : 20) ? 1 : 4;
 
 				if(m_sbsel == 0){
 						type_upgrade = (cLv < (define._hard == 0 ? 10 : 20)) ? 0: 4;
@@ -841,8 +840,8 @@ public class GameRoom : GameBasic
 						ne_hp2 = get_pointtype2(100, 1.45f, cLv+1, 1.1f, 10);
 						ne_atk1 = get_pointtype2(9, 1.45f, cLv, 1.1f, 10);
 						ne_atk2 = get_pointtype2(9, 1.45f, cLv+1, 1.1f, 10);
-						rifleAtk = get_pointtype2(5, 1.4f, cLv, 1.1f, 10);
-						shotgunAtk = get_pointtype2(5, 1.4f, cLv+1, 1.1f, 10);
+						cGunAtk = get_pointtype2(5, 1.4f, cLv, 1.1f, 10);
+						nGunAtk = get_pointtype2(5, 1.4f, cLv+1, 1.1f, 10);
 				} else if(m_sbsel == 1){
 						price = get_price(100, 450, cLv, 10);
 						ne_atk1 = get_pointtype2(20, 1.4f, cLv, 1.1f, 10);
@@ -862,8 +861,8 @@ public class GameRoom : GameBasic
 						ne_atk2 = 150 + (cLv) * 10;
 						ne_hp1 = 150 + (cLv-1) * 10;
 						ne_hp2 = 150 + (cLv) * 10;
-						rifleAtk = 150 + (cLv-1) * 10;
-						shotgunAtk = 150 + (cLv) * 10;
+						cGunAtk = 150 + (cLv-1) * 10;
+						nGunAtk = 150 + (cLv) * 10;
 				} else if(m_sbsel == 5){
 						price = get_price(4500, 600, cLv, 10);
 						ne_atk1 = get_pointtype2(200, 1.3f, cLv, 1.1f, 10);
@@ -938,8 +937,8 @@ public class GameRoom : GameBasic
 								define._alice_skillLv[m_sbsel], 
 								define._alice_skillLv[m_sbsel]+1, 
 								price,
-								rifleAtk,
-								shotgunAtk);
+								cGunAtk,
+								nGunAtk);
 				} else {
 						set_upgradeconfirm_panel(type_upgrade, picname,
 								title, 
@@ -949,8 +948,8 @@ public class GameRoom : GameBasic
 								0, 
 								0, 
 								price,
-								rifleAtk,
-								shotgunAtk);
+								cGunAtk,
+								nGunAtk);
 				}
 		}
 
@@ -974,8 +973,7 @@ public class GameRoom : GameBasic
 				
 				int cLv = define._armyLv[m_sbsel];
 
-				int type_upgrade = 2;
-				type_upgrade = cLv < (define._hard == 0 ? 10 : 20) ? 2 : 4;
+				int type_upgrade = cLv < (define._hard == 0 ? 10 : 20) ? 2 : 4;
 
 				if(m_sbsel == 0){
 						price = get_price(50, 300, cLv, 10);
