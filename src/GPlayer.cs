@@ -53,7 +53,7 @@ public class GPlayer : GObject {
 	private float m_timer_shake = 0;
 	private float[] _scale = new float[] {1.1f, 1, 1.15f, 1.1f, 1.2f, 1.15f, 1.25f, 1.2f, 1.28f};
 	private float m_originscale = 1;
-	private float m_timer_mining = 0;
+	private float m_timer_shrink = 0;
 	private float m_bloodtimer = 0;
 	// 자동힐
 	float m_timer_autoheal = 0;
@@ -196,7 +196,7 @@ public class GPlayer : GObject {
 		float target_dist = 10000;
 		GameObject[] mobs = GameObject.FindGameObjectsWithTag("Mob");
 		if (mobs.Length > 0) {
-			float mindist = atk_type == 0 ? m_range * 3f : m_range;
+			float maxdist = atk_type == 0 ? m_range * 3f : m_range;
 			float minx = atk_type == 0 ? 70 : 0;
 			foreach(GameObject _mobobj in mobs) {
 				GEnemy _mob = _mobobj.GetComponent<GEnemy>();
@@ -212,14 +212,14 @@ public class GPlayer : GObject {
 				// A negative x scale means the hero faces right, because scale.x is always set to
 				// -direction.x.
 				if(_mob.m_chp > 0 && transform.localScale.x < 0 && dx1 >= minx) {
-					if(dx1 <= mindist) {
+					if(dx1 <= maxdist) {
 						if(dx1 < target_dist) {
 							target_dist = dx1;
 						}
 					}
 				}
 			}
-			if(target_dist >= minx && target_dist <= mindist) {
+			if(target_dist >= minx && target_dist <= maxdist) {
 				if(atk_type == 0) {
 					set_anim(PlayerState.State_FarAttack, m_strAtk0);
 				}
@@ -318,22 +318,22 @@ public class GPlayer : GObject {
 				m_timer_attack [0] = TIMECHECK;
 			}
 		}
-		// When the boost ends, m_timer_mining runs from 1 to 0 so the scale below eases from
+		// When the boost ends, m_timer_shrink runs from 1 to 0 so the scale below eases from
 		// _scale[8] back to the original.
 		if (m_timer_cake > 0) {
 			m_timer_cake -= Time.smoothDeltaTime;
 			if(m_timer_cake <= 0) {
-				m_timer_mining = 1;
+				m_timer_shrink = 1;
 				m_timer_cake = 0;
 			}
 		}
-		if (m_timer_mining > 0) {
-			m_timer_mining -= Time.smoothDeltaTime;
-			if(m_timer_mining <= 0) {
-				m_timer_mining = 0;
+		if (m_timer_shrink > 0) {
+			m_timer_shrink -= Time.smoothDeltaTime;
+			if(m_timer_shrink <= 0) {
+				m_timer_shrink = 0;
 			}
 			_scx = (transform.localScale.x < 0 ? -1 : 1);
-			_scy = Mathf.Lerp(m_originscale, _scale[8] * define.rbd, m_timer_mining);
+			_scy = Mathf.Lerp(m_originscale, _scale[8] * define.rbd, m_timer_shrink);
 			set_scale(_scy * _scx, _scy);
 		}
 	}
@@ -509,13 +509,13 @@ public class GPlayer : GObject {
 	/// 240 from each edge.
 	/// </summary>
 	void move_camera() {
-		float miny = 240;
+		float margin = 240;
 		Vector3 pos = transform.position;
-		if (pos.x < miny) {
-			pos.x = miny;	
+		if (pos.x < margin) {
+			pos.x = margin;	
 		}
-		if (pos.x > m_landscapewidth * m_landscape_ratio - miny) {
-			pos.x = m_landscapewidth * m_landscape_ratio - miny;
+		if (pos.x > m_landscapewidth * m_landscape_ratio - margin) {
+			pos.x = m_landscapewidth * m_landscape_ratio - margin;
 		}
 		pos.x = Mathf.Lerp (m_camera01.transform.position.x, pos.x, 0.1f);
 		if (m_timer_shake > 0) {
@@ -530,11 +530,11 @@ public class GPlayer : GObject {
 		// the same 240 margin.
 		float _mul = _width / m_landscapewidth;
 		float camx = pos.x * _mul;
-		if (camx < miny) {
-			camx = miny;	
+		if (camx < margin) {
+			camx = margin;	
 		}
-		if (camx > _width * m_landscape_ratio - miny) {
-			camx = _width * m_landscape_ratio - miny;
+		if (camx > _width * m_landscape_ratio - margin) {
+			camx = _width * m_landscape_ratio - margin;
 		}
 		v = m_camera01.transform.position;
 		v.Set(pos.x, m_timer_shake > 0 ? pos.y : m_camera01.transform.position.y, m_camera01.transform.position.z);
@@ -548,11 +548,11 @@ public class GPlayer : GObject {
 		_width = 1440f;
 		_mul = _width / m_landscapewidth;
 		camx = pos.x * _mul;
-		if (camx < miny) {
-			camx = miny;	
+		if (camx < margin) {
+			camx = margin;	
 		}
-		if (camx > _width * m_landscape_ratio - miny) {
-			camx = _width * m_landscape_ratio - miny;
+		if (camx > _width * m_landscape_ratio - margin) {
+			camx = _width * m_landscape_ratio - margin;
 		}
 		v = m_camera03.transform.position;
 		if (m_timer_shake > 0) {
@@ -944,8 +944,8 @@ public class GPlayer : GObject {
 
 		} else if (inx == 5) {
 			m_runs.SendMessage("play_wave", 48, SendMessageOptions.DontRequireReceiver);
-			Object box = Resources.Load(define.Instance.get_namemode("prefabs/train"));
-			Instantiate (box, new Vector3 (0, 1620, 0), Quaternion.identity);
+			Object train = Resources.Load(define.Instance.get_namemode("prefabs/train"));
+			Instantiate (train, new Vector3 (0, 1620, 0), Quaternion.identity);
 		}
 	}
 
