@@ -131,9 +131,9 @@ public class GDefence : GObject
 					}
 					else
 					{
-						GameObject setter = GameObject.FindWithTag("GameState");
-		                if(setter != null)
-		                    setter.SendMessage("play_wave", 43, SendMessageOptions.DontRequireReceiver);
+						GameObject gamestate = GameObject.FindWithTag("GameState");
+		                if(gamestate != null)
+		                    gamestate.SendMessage("play_wave", 43, SendMessageOptions.DontRequireReceiver);
 						set_anim(DefenceState.BAttack, define.Instance.get_namemode("Cannon"));
 					}
 					return 1;

@@ -113,8 +113,7 @@ public class GEnemy : GObject
 		{
 			m_shadow = (GameObject)Instantiate(GPlayer.m_obj_shadow, transform.position, Quaternion.identity);
 			m_shadowrender = m_shadow.GetComponent<SpriteRenderer>();
-			float m_fhalf = 0.7f;
-			m_shadow.transform.localScale = new Vector3(m_fhalf, m_fhalf, m_fhalf); 
+			m_shadow.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f); 
 		} else
 		{
 			Vector3 pos = m_shadow.transform.position;
@@ -810,9 +809,9 @@ public class GEnemy : GObject
 
 	public void set_scale(float x, float y)
 	{
-		Vector3 pos = transform.localScale;
-		pos.Set(x, y, 1);
-		transform.localScale = pos;
+		Vector3 scale = transform.localScale;
+		scale.Set(x, y, 1);
+		transform.localScale = scale;
 	}
 
 	/// <summary>
@@ -937,16 +936,13 @@ public class GEnemy : GObject
 						obj.SendMessage ("set_target", sobj, SendMessageOptions.DontRequireReceiver);
 						obj.SendMessage ("set_atkpoint", atk_final, SendMessageOptions.DontRequireReceiver);
 
-						int sndno = 23;
-						play_wave (sndno);//soundeffect
+						play_wave (23);//soundeffect
 						}
 					}
 					else
 					{
 						//sword sound
-						int sndno = 3;
-						
-						play_wave(sndno);
+						play_wave(3);
 						sobj.SendMessage("set_damage", atk_final, SendMessageOptions.DontRequireReceiver);
 						
 						if (m_blowatk > 0)

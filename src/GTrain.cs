@@ -67,14 +67,14 @@ public class GTrain : GObject {
 					// Full mob HP is deducted from the pool even when the damage dealt is reduced.
 					m_atk -= gm.m_chp;
 
-					int ret = gm.m_chp;
+					int damage = gm.m_chp;
 
 					if ( gm.m_kind == 8 || gm.m_kind == 9 || gm.m_kind == 10 || gm.m_kind == 11 || gm.m_kind == 12 )
 					{
 						// Kinds 8 to 12 take a third of their current HP, e.g. 900 HP takes 300.
-						ret /= 3;
+						damage /= 3;
 					}
-					target.SendMessage( "set_damage", ret, SendMessageOptions.DontRequireReceiver );
+					target.SendMessage( "set_damage", damage, SendMessageOptions.DontRequireReceiver );
 					Vector3 vec = target.transform.position;
 					GameObject ef = ( GameObject )Instantiate(Resources.Load( define.Instance.get_namemode( "prefabs/blood00" ) ), new Vector3( vec.x, vec.y + 40.0f, vec.z ), Quaternion.identity);
 					ef.transform.localScale = new Vector3( 1.0f * define.rbd, 1.0f * define.rbd, 1.0f );

@@ -604,8 +604,8 @@ public class GameTutorial : GameBasic {
 		string t = "butArmyCreate";
 		// TrimStart drops any leading characters found in "butArmyCreate", leaving the numeric
 		// suffix; a name like "butArmyCreate0" gives index 0.
-		string qq = type.TrimStart(t.ToCharArray());
-		int nIndex = int.Parse(qq);
+		string numpart = type.TrimStart(t.ToCharArray());
+		int nIndex = int.Parse(numpart);
 		int kind = define._selected_army[nIndex]-1;
 		
 		string filename = define.Instance.get_namemode(string.Format("prefabs/army{0:00}", kind));
