@@ -10,8 +10,5 @@ public class _Mob
     public int blowed;
     public int blowatk;
     public float delaytime;
-    /// <summary>
-    /// Stays null until assigned, since no default is given.
-    /// </summary>
     public string name;
 }
