@@ -373,7 +373,7 @@ public class GPlayer : GObject {
 			}
 			m_bloodscreen.alpha = f;
 		}
-		if (m_successtext.gameObject.activeSelf && m_successtext.gameObject.activeSelf && m_successtext.alpha < 1) {
+		if (m_successtext.gameObject.activeSelf && m_successtext.alpha < 1) {
 			// The victory text fades in at 0.5 per second, 2 s. The clear window opens when it
 			// reaches full opacity.
 			m_successtext.alpha += Time.smoothDeltaTime * 0.5f;
